@@ -58,7 +58,7 @@ public class AnimationScript : MonoBehaviour {
 		}else{//Else, stop moving
 			_animator.SetBool("Move",false);
 		}
-		if (_troopScr._unitType == UnitType.Line) {//If this troop is a line unit
+		if (_troopScr._unitType == UnitType.Soldier) {//If this troop is a line unit
 			if (_troopScr._attacking && _troopScr._targetDistance <= _troopScr._maxAttackDistance && _troopScr._swing > 0) {//And can attack
 				_animator.SetBool("Attack",true);//Then attack
 			}else{//Else

@@ -316,28 +316,28 @@ public class Batalion : MonoBehaviour {
             case 0:
                 if (unitType_ == UnitType.Archer) {
                     _worldEtiketteSprite = Resources.Load<Sprite>("Art/Sprites and Textures/UI/WorldView/Etikett_red_bow");
-                } if (unitType_ == UnitType.Troop) {
+                } if (unitType_ == UnitType.Soldier) {
                     _worldEtiketteSprite = Resources.Load<Sprite>("Art/Sprites and Textures/UI/WorldView/Etikett_red_sword");
                 }
                 break;
             case 1:
                 if (unitType_ == UnitType.Archer) {
                     _worldEtiketteSprite = Resources.Load<Sprite>("Art/Sprites and Textures/UI/WorldView/Etikett_blue_bow");
-                } if (unitType_ == UnitType.Troop) {
+                } if (unitType_ == UnitType.Soldier) {
                     _worldEtiketteSprite = Resources.Load<Sprite>("Art/Sprites and Textures/UI/WorldView/Etikett_blue_sword");
                 }
                 break;
             case 2:
                 if (unitType_ == UnitType.Archer) {
                     _worldEtiketteSprite = Resources.Load<Sprite>("Art/Sprites and Textures/UI/WorldView/Etikett_purple_bow");
-                } if (unitType_ == UnitType.Troop) {
+                } if (unitType_ == UnitType.Soldier) {
                     _worldEtiketteSprite = Resources.Load<Sprite>("Art/Sprites and Textures/UI/WorldView/Etikett_purple_sword");
                 }
                 break;
             case 3:
                 if (unitType_ == UnitType.Archer) {
                     _worldEtiketteSprite = Resources.Load<Sprite>("Art/Sprites and Textures/UI/WorldView/Etikett_yellow_bow");
-                } if (unitType_ == UnitType.Troop) {
+                } if (unitType_ == UnitType.Soldier) {
                     _worldEtiketteSprite = Resources.Load<Sprite>("Art/Sprites and Textures/UI/WorldView/Etikett_yellow_sword");
                 }
                 break;
@@ -608,7 +608,7 @@ public class Batalion : MonoBehaviour {
         // alive, each living troop targets the enemy's leading troop and is updated a second time
         // in this call. _batPlayer and _bat index players_ directly, so they must match list
         // positions.
-        if (hardUpdate && battleStage == BattleStage.Action && !noLock && _battleStance == BattleStance.Attack && _unitType == UnitType.Troop && !players_[_batPlayer]._Batalions[_bat]._isDead) {
+        if (hardUpdate && battleStage == BattleStage.Action && !noLock && _battleStance == BattleStance.Attack && _unitType == UnitType.Soldier && !players_[_batPlayer]._Batalions[_bat]._isDead) {
 
             for (int i = 0; i < troops.Count(); i++) {
                 if (!troops[i]._isDead && !players_[_batPlayer]._Batalions[_bat].troops[players_[_batPlayer]._Batalions[_bat]._troopAlive]._isDead) {
@@ -840,7 +840,7 @@ public class Batalion : MonoBehaviour {
                 _radialPoint[choice].transform.eulerAngles = new Vector3(90, -15, 0);
             }
 
-        } else if (_unitType == UnitType.Troop) {
+        } else if (_unitType == UnitType.Soldier) {
 
             // Troops get the attack only when locked on another player's battalion, and Defensive
             // otherwise.
@@ -1010,7 +1010,7 @@ public class Batalion : MonoBehaviour {
 
                         // An enemy in reach locks only for Troop units, which sets Attack and the
                         // target's ids. Archers can lock only onto their own battalion.
-                        if (includedBat.player != player && _unitType == UnitType.Troop) {
+                        if (includedBat.player != player && _unitType == UnitType.Soldier) {
 
                             if (!_lock) {
                                 AudioDelayed(3, 0.05f, 1);
@@ -1041,7 +1041,7 @@ public class Batalion : MonoBehaviour {
                                 }
 
                                 // A Troop locked on itself drops an Attack stance to Defensive.
-                                if (_unitType == UnitType.Troop) {
+                                if (_unitType == UnitType.Soldier) {
                                     if (_defend || _battleStance == BattleStance.Attack) {
                                         _battleStance = BattleStance.Defensive;
                                     }
@@ -1064,7 +1064,7 @@ public class Batalion : MonoBehaviour {
             _newLock = true;
             _lock = false;
 
-            if( _unitType == UnitType.Troop && (_battleStance == BattleStance.Attack || !_defend) || 
+            if( _unitType == UnitType.Soldier && (_battleStance == BattleStance.Attack || !_defend) || 
                 _unitType == UnitType.Archer && !_aiming
                 ) {
 

@@ -13,6 +13,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 
+/*
+ * Shared enums for stance, battle stage and unit type, plus a delegate.
+ */
+
+public enum BattleStance{Defensive, Attack, Move}
+public delegate void TroopUpdate();
+public enum BattleStage{Planning, Action} 
+public enum UnitType{Soldier, Archer}
+
 
 public class Player
 {

@@ -2,7 +2,7 @@
  * Draws the planning-phase display, reading the current player, battalion and timing from the
  * ControllerScript1 found once in Awake. Awake loads the textures in a fixed order, and OnGUI
  * picks them by player number, so the load order matters. The emblem, digits and clock face are
- * drawn only on Repaint events. The pointer is drawn on every GUI event while the stage is Ready.
+ * drawn only on Repaint events. The pointer is drawn on every GUI event while the stage is Planning.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -73,7 +73,7 @@ public class GUIManager : MonoBehaviour
 		curPlayer = _cScript._curPlayer;
 		if(Event.current.type == EventType.Repaint)
 		{
-			if(_cScript.currentBattleStage == BattleStage.Ready)
+			if(_cScript.currentBattleStage == BattleStage.Planning)
 			{
 				//Draws Emblem & Army numbers during Planning phase
 				scale =1.5f;
@@ -90,7 +90,7 @@ public class GUIManager : MonoBehaviour
 			}		
 
 			scale = 2.0f;
-			if(_cScript.currentBattleStage == BattleStage.Ready)
+			if(_cScript.currentBattleStage == BattleStage.Planning)
 			{
 				index_ = curPlayer + 1;
 				Graphics.DrawTexture(new Rect((Screen.width-119*scale - _offsett)/2,0,119*scale, 61*scale), clock[index_]);
@@ -98,7 +98,7 @@ public class GUIManager : MonoBehaviour
 		}
 		
 		
-		if(_cScript.currentBattleStage == BattleStage.Ready)
+		if(_cScript.currentBattleStage == BattleStage.Planning)
 		{
 			//Draws the rotating clock pointer
 			

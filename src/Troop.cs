@@ -52,7 +52,7 @@ public class Troop : MonoBehaviour {
 		troopGO.transform.localScale = new Vector3 (0.1f,0.1f,0.1f);
 		_destination = troopGO.transform.position;
 		_nav = troopGO.GetComponentInChildren<NavMeshAgent> ();//Set the navigation agent
-		if (_unitType == UnitType.Line) {//If this is a soldier we are dealing with
+		if (_unitType == UnitType.Soldier) {//If this is a soldier we are dealing with
 			troopGO.layer = 8;
 		}
 		if (_unitType == UnitType.Archer) {//If this is an archer we are dealing with
