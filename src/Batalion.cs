@@ -606,14 +606,14 @@ public class Batalion : MonoBehaviour {
 
         // A controlled Troop battalion attacking a locked enemy chases it. While both sides are
         // alive, each living troop targets the enemy's leading troop and is updated a second time
-        // in this call. _batPlayer and _bat index players_ directly, so they must match list
-        // positions.
-        if (hardUpdate && battleStage == BattleStage.Action && !noLock && _battleStance == BattleStance.Attack && _unitType == UnitType.Soldier && !players_[_batPlayer]._Batalions[_bat]._isDead) {
+        // in this call. _batPlayer is the locked player's ID and _bat
+        // indexes its battalions.
+        if (hardUpdate && battleStage == BattleStage.Action && !noLock && _battleStance == BattleStance.Attack && _unitType == UnitType.Soldier && !players_.Find(p => p.ID == _batPlayer)._Batalions[_bat]._isDead) {
 
             for (int i = 0; i < troops.Count(); i++) {
-                if (!troops[i]._isDead && !players_[_batPlayer]._Batalions[_bat].troops[players_[_batPlayer]._Batalions[_bat]._troopAlive]._isDead) {
+                if (!troops[i]._isDead && !players_.Find(p => p.ID == _batPlayer)._Batalions[_bat].troops[players_.Find(p => p.ID == _batPlayer)._Batalions[_bat]._troopAlive]._isDead) {
 
-                    troops[i].worldPos = players_[_batPlayer]._Batalions[_bat].troops[players_[_batPlayer]._Batalions[_bat]._troopAlive].troopGO.transform.position;
+                    troops[i].worldPos = players_.Find(p => p.ID == _batPlayer)._Batalions[_bat].troops[players_.Find(p => p.ID == _batPlayer)._Batalions[_bat]._troopAlive].troopGO.transform.position;
                     troops[i].Update();
                 }
             }

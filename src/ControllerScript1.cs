@@ -89,7 +89,7 @@ public class ControllerScript1 : MonoBehaviour
 	private int	idList = 1024;
 	
 	/// <summary>
-	/// After UpdateOrder, intX is the speed bucket, intY the player ID and intZ the battalion
+	/// After UpdateOrder, intX is the speed bucket, intY the player's position in _Players and intZ the battalion
 	/// position within that player's list.
 	/// </summary>
 	public List<int3d> speedSorted = new List<int3d>();
@@ -164,9 +164,9 @@ public class ControllerScript1 : MonoBehaviour
 		// Recounted on every GUI event, so UpdateBattle reads counts that can be one event old.
 		for (int i = 0; i < _Players.Count(); i++)
 		{
-			_teamCount[i] = 0;
-			_teamCount[i] =
-			GameObject.FindGameObjectsWithTag(("team" + i.ToString())).Length;
+			_teamCount[_Players[i].ID] = 0;
+			_teamCount[_Players[i].ID] =
+			GameObject.FindGameObjectsWithTag(("team" + _Players[i].ID.ToString())).Length;
 		}
 		if(_winner != -1)
 		{
@@ -263,7 +263,8 @@ public class ControllerScript1 : MonoBehaviour
 	
 	private void LoadPlayers()
 	{
-		// Menu slots and controllers are indexed 1–4, while the players built here get IDs 0–3.
+		// Menu slots are indexed 1–4 and _controller maps each pad to its slot (with Select all, every
+		// entry holds the one pad), while the players built here get IDs 0–3.
 		MainMenuScript _playerAm =  GameObject.Find("Main Menu").GetComponent<MainMenuScript>();
 		float _zDistance = 17;
 
@@ -271,7 +272,7 @@ public class ControllerScript1 : MonoBehaviour
 		if(_playerAm._player[1])
 		{
 			Player _player 	= new Player();
-			_player._ControllerID = _playerAm._controller[1];
+			_player._ControllerID = _playerAm._selectAll ? _playerAm._controller[1] : Array.IndexOf(_playerAm._controller, 1);
 			_player.ID		= 0;
 			//Soldiers
 			Batalion[] 	soldiers = new Batalion[2];
@@ -309,7 +310,7 @@ public class ControllerScript1 : MonoBehaviour
 		if(_playerAm._player[2])
 		{
 			Player _player2 	= new Player();
-			_player2._ControllerID = _playerAm._controller[2];
+			_player2._ControllerID = _playerAm._selectAll ? _playerAm._controller[2] : Array.IndexOf(_playerAm._controller, 2);
 			_player2.ID		= 1;
 			//Soldiers
 			Batalion[] 	soldiers2 = new Batalion[2];
@@ -348,7 +349,7 @@ public class ControllerScript1 : MonoBehaviour
 		{
 			
 			Player _player3 	= new Player();
-			_player3._ControllerID = _playerAm._controller[3];
+			_player3._ControllerID = _playerAm._selectAll ? _playerAm._controller[3] : Array.IndexOf(_playerAm._controller, 3);
 			_player3.ID		= 2;
 			//Soldiers
 			Batalion[] 	soldiers3 = new Batalion[2];
@@ -386,7 +387,7 @@ public class ControllerScript1 : MonoBehaviour
 		if(_playerAm._player[4])
 		{
 			Player _player4 	= new Player();
-			_player4._ControllerID = _playerAm._controller[4];
+			_player4._ControllerID = _playerAm._selectAll ? _playerAm._controller[4] : Array.IndexOf(_playerAm._controller, 4);
 			_player4.ID		= 3;
 			//Soldiers
 			Batalion[] 	soldiers4 = new Batalion[2];
@@ -588,7 +589,7 @@ public class ControllerScript1 : MonoBehaviour
 					int3d _temp2	= new int3d();
 					_temp2.intX 	= _Bat.IDpos;
 					_temp2.intY 	= _Bat.ActionSpeed;
-					_temp2.intZ		= _player.ID;
+					_temp2.intZ		= _Players.IndexOf(_player);
 					unSorted.Add(_temp2);	
 				}
 				}
@@ -814,7 +815,7 @@ public class ControllerScript1 : MonoBehaviour
 					}
 					if( _playerTurn)
 					{
-						_curPlayer 	= speedSorted[i].intY;
+						_curPlayer 	= _Players[speedSorted[i].intY].ID;
 						_curBat 	= speedSorted[i].intZ;
 						// Restarts the planning timer only when the turn moves to a different list
 						// entry, so each battalion gets a full planningTime.

@@ -79,14 +79,14 @@ public class GUIManager : MonoBehaviour
 				scale =1.5f;
 				// The emblem sits in the bottom-left corner, 192 pixels square at scale 1.5, inset
 				// by _offsett.
-				Graphics.DrawTexture(new Rect(0 + _offsett,Screen.height - 128*scale - _offsett,128*scale, 128*scale), TroopUI[curPlayer+4*((_cScript._Players[curPlayer]._Batalions[_cScript._curBat]._unitType == UnitType.Archer)?1:0)]);
+				Graphics.DrawTexture(new Rect(0 + _offsett,Screen.height - 128*scale - _offsett,128*scale, 128*scale), TroopUI[curPlayer+4*((_cScript._Players.Find(p => p.ID == curPlayer)._Batalions[_cScript._curBat]._unitType == UnitType.Archer)?1:0)]);
 				
 				scale = 2.75f;				
 				// Tens digit: 37 troops gives floor(3.7) = 3. The two digits cover counts from 0
 				// to 99.
-				Graphics.DrawTexture(new Rect(139,Screen.height - 76,5*scale, 8*scale), _numbers[Mathf.FloorToInt(_cScript._Players[curPlayer]._Batalions[_cScript._curBat]._troopsCount/10f)]);
+				Graphics.DrawTexture(new Rect(139,Screen.height - 76,5*scale, 8*scale), _numbers[Mathf.FloorToInt(_cScript._Players.Find(p => p.ID == curPlayer)._Batalions[_cScript._curBat]._troopsCount/10f)]);
 				// Units digit: 37 − 3*10 = 7.
-				Graphics.DrawTexture(new Rect(141+5*scale,Screen.height - 76,5*scale, 8*scale), _numbers[_cScript._Players[curPlayer]._Batalions[_cScript._curBat]._troopsCount-Mathf.FloorToInt(_cScript._Players[curPlayer]._Batalions[_cScript._curBat]._troopsCount/10f)*10]);
+				Graphics.DrawTexture(new Rect(141+5*scale,Screen.height - 76,5*scale, 8*scale), _numbers[_cScript._Players.Find(p => p.ID == curPlayer)._Batalions[_cScript._curBat]._troopsCount-Mathf.FloorToInt(_cScript._Players.Find(p => p.ID == curPlayer)._Batalions[_cScript._curBat]._troopsCount/10f)*10]);
 			}		
 
 			scale = 2.0f;

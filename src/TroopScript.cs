@@ -131,14 +131,14 @@ public class TroopScript : MonoBehaviour
         _swing = 0;
 
         // Names carry two-digit fields after ".T", ".B" and ".I", for example "X.T02.B05.I11"
-        // gives team 2, battalion 5, index 11; these index the controller's player, battalion and
-        // troop lists.
+        // gives team 2, battalion 5, index 11; the team is the player's ID, the others index that
+        // player's battalion and troop lists.
         Int32.TryParse(this.name.Substring(this.name.IndexOf(".T") + 2, 2), out _team);
         Int32.TryParse(this.name.Substring(this.name.IndexOf(".B") + 2, 2), out _batallion);
         Int32.TryParse(this.name.Substring(this.name.IndexOf(".I") + 2, 2), out _index);
 
-        _troop = _cscript._Players[_team]._Batalions[_batallion].troops[_index];
-        _csBat = _cscript._Players[_team]._Batalions[_batallion];
+        _troop = _cscript._Players.Find(p => p.ID == _team)._Batalions[_batallion].troops[_index];
+        _csBat = _cscript._Players.Find(p => p.ID == _team)._Batalions[_batallion];
         // Builds the battalion object name with zero padding, so team 2 and battalion 5 look up
         // "battalion.T02.B05".
         _bat = GameObject.Find("battalion.T" + (_team < 10 ? "0" : string.Empty) + _team.ToString() + ".B" + (_batallion < 10 ? "0" : string.Empty) + _batallion.ToString());
@@ -589,7 +589,7 @@ public class TroopScript : MonoBehaviour
             _attacking = true;
             // Links the shared troop record, which Update and LateUpdate check through _isDead to
             // end the fight.
-            _troopOther = _cscript._Players[othTeam]._Batalions[othBattalion].troops[othIndex];
+            _troopOther = _cscript._Players.Find(p => p.ID == othTeam)._Batalions[othBattalion].troops[othIndex];
             _target = other.gameObject;
             _targetFound = true;
             _nav.SetDestination(other.transform.position);
