@@ -5,7 +5,7 @@
  * prefabs, markers and formation text are handed to each battalion, and InitializeFuntions must
  * create GP_Read before it is passed in. A single ControllerReader is shared, and it is pointed at
  * each player's pad in turn before that player's battalions are updated. speedSorted holds the
- * planning order as (speed, player ID, battalion position) triples and is rebuilt at the start of
+ * planning order as (speed, player index, battalion position) triples and is rebuilt at the start of
  * every planning phase.
  */
 using UnityEngine;
@@ -42,7 +42,7 @@ public class Player
 }
 
 /// <summary>
-/// Plain pair of ints whose meaning depends on the caller; SortList stores player ID in intX and
+/// Plain pair of ints whose meaning depends on the caller; SortList stores player index in intX and
 /// battalion position in intY.
 /// </summary>
 public class int2d
@@ -89,7 +89,7 @@ public class ControllerScript1 : MonoBehaviour
 	private int	idList = 1024;
 	
 	/// <summary>
-	/// After UpdateOrder, intX is the speed bucket, intY the player's position in _Players and intZ the battalion
+	/// After UpdateOrder, intX is the speed bucket, intY the player index in _Players and intZ the battalion
 	/// position within that player's list.
 	/// </summary>
 	public List<int3d> speedSorted = new List<int3d>();
@@ -570,7 +570,7 @@ public class ControllerScript1 : MonoBehaviour
 					
 	}
 	/// <summary>
-	/// Collects every living battalion as (position, speed, player ID), shuffles the entries, then
+	/// Collects every living battalion as (position, speed, player index), shuffles the entries, then
 	/// groups them by speed, so battalions with equal speed take their turns in random order.
 	/// </summary>
 	private void UpdateOrder()
@@ -633,8 +633,8 @@ public class ControllerScript1 : MonoBehaviour
 			for(int j = 0; j < ListToSort_.Count; j++)	
 			{
 				int2d temp 	= new int2d();
-				// Swaps the fields into int2d as (player ID, position), and the loops below
-				// rebuild int3d as (speed, player ID, position).
+				// Swaps the fields into int2d as (player index, position), and the loops below
+				// rebuild int3d as (speed, player index, position).
 				temp.intX = ListToSort_[j].intZ;
 				temp.intY = ListToSort_[j].intX;
 				switch(ListToSort_[j].intY)
