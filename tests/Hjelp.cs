@@ -34,7 +34,7 @@ static class Hjelp
 	public static void Sikt(this Spill spill, Vector3 mål)
 	{
 		Batalion b = spill.Tur();
-		Vector3 leder = b.troops[b._troopAlive].troopGO.transform.position;
+		Vector3 leder = b.Leder();
 		Vector3 d = mål - leder;
 		if (d.magnitude > 14) mål = leder + d * (14 / d.magnitude);
 		foreach (var (akse, v) in new[] { ("L_XAxis", mål.x - b.position.x), ("L_YAxis", mål.z - b.position.z) })
@@ -57,7 +57,7 @@ static class Hjelp
 			if (mål != null) spill.Sikt(mål.Value);
 			spill.Kjør("press t A", "axis t L_XAxis " + (handling ? 1 : -1) + " 2", "press t A", "wait 2");
 		}
-		for (int i = 0; i < 100 && spill.Slag != null && spill.Slag.currentBattleStage == BattleStage.Action; i++) spill.Bilder(10);
+		for (int i = 0; i < 100 && spill.Slag.currentBattleStage == BattleStage.Action; i++) spill.Bilder(10);
 	}
 
 	public static int Levende(this Batalion b) { return b.troops.Count(t => !t._isDead); }
