@@ -1,7 +1,7 @@
 /*
- * Enkel stand-in for Unity-motoren (UnityEngine): bildeløkka, tid, inndata, GUI-opptak, scenelasting,
- * Resources og Debug. Verten (start/) bygger scenene og registrerer assets, og kaller Engine.Frame
- * én gang per bilde.
+ * Plain stand-in for the Unity engine (UnityEngine): the frame loop, time, input, GUI recording, scene
+ * loading, Resources and Debug. The host (start/) builds the scenes and registers the assets, and calls
+ * Engine.Frame once per frame.
  */
 using System;
 using System.Collections;
@@ -14,14 +14,14 @@ namespace UnityEngine
 {
 	public static class Engine
 	{
-		/// <summary>Tidssteget per bilde i sekunder.</summary>
+		/// <summary>The time step per frame, in seconds.</summary>
 		public static float step = 1 / 60f;
-		/// <summary>Bygger objektene i scenen med den indeksen; settes av verten.</summary>
+		/// <summary>Builds the objects of the scene with that index; set by the host.</summary>
 		public static Action<int> Build;
 		public static int scene = -1;
-		/// <summary>Teksturene som siste OnGUI-runde tegnet, med rektanglene.</summary>
+		/// <summary>The textures that the last OnGUI pass drew, with their rectangles.</summary>
 		public static List<KeyValuePair<string, Rect>> drawn = new List<KeyValuePair<string, Rect>>();
-		/// <summary>Antall bilder en asynkron lasting tar.</summary>
+		/// <summary>The number of frames an asynchronous load takes.</summary>
 		public static int asyncFrames = 30;
 
 		internal static List<GameObject> objects = new List<GameObject>();
@@ -30,7 +30,7 @@ namespace UnityEngine
 		static HashSet<(SphereCollider, SphereCollider)> _contacts = new HashSet<(SphereCollider, SphereCollider)>();
 		static int _load = -1, _loadFrames;
 
-		/// <summary>Tømmer alt og laster scene 0 på nytt.</summary>
+		/// <summary>Clears everything, ready to load scene 0 again.</summary>
 		public static void Reset()
 		{
 			objects.Clear(); destroyQueue.Clear(); _routines.Clear(); _contacts.Clear(); drawn.Clear();
@@ -38,7 +38,7 @@ namespace UnityEngine
 			Time.realtimeSinceStartup = 0; _load = -1; scene = -1;
 		}
 
-		/// <summary>Gjør objektet til en prefab under path: det tas ut av scenen og kopieres med Instantiate.</summary>
+		/// <summary>Makes the object a prefab under path: it is taken out of the scene and copied by Instantiate.</summary>
 		public static void Prefab(string path, GameObject go)
 		{
 			foreach (GameObject o in Tree(go)) objects.Remove(o);
@@ -61,10 +61,10 @@ namespace UnityEngine
 			if (parent == null) go.name = src.name + "(Clone)";
 			foreach (Component c in src.components)
 			{
-				Component k = c.Copy();
-				k.gameObject = go;
-				go.components.Add(k);
-				if (k is Transform) go.transform = (Transform)k;
+				Component copy = c.Copy();
+				copy.gameObject = go;
+				go.components.Add(copy);
+				if (copy is Transform) go.transform = (Transform)copy;
 			}
 			go.transform.parent = parent;
 			objects.Add(go);
@@ -73,7 +73,7 @@ namespace UnityEngine
 			return go;
 		}
 
-		/// <summary>Laster scenen med en gang (verten bruker den for scene 0 ved start).</summary>
+		/// <summary>Loads the scene at once (the host uses it for scene 0 at the start).</summary>
 		public static void Load(int index)
 		{
 			foreach (GameObject o in objects.Where(o => !o.keep).ToList()) Remove(o);
@@ -131,7 +131,7 @@ namespace UnityEngine
 			_routines.Add((owner, routine, Time.realtimeSinceStartup + (w == null ? 0 : w.seconds)));
 		}
 
-		/// <summary>Ett bilde, i Unitys rekkefølge.</summary>
+		/// <summary>One frame, in Unity's order.</summary>
 		public static void Frame()
 		{
 			Time.deltaTime = step;
@@ -172,7 +172,7 @@ namespace UnityEngine
 
 		static bool Alive(MonoBehaviour m) { return m.enabled && !m.gameObject.destroyed && m.gameObject.components.Contains(m); }
 
-		// OnTriggerEnter sendes til begge sider første bilde to kulekollidere overlapper.
+		// OnTriggerEnter is sent to both sides on the first frame that two sphere colliders overlap.
 		static void Triggers()
 		{
 			List<SphereCollider> all = objects.SelectMany(o => o.GetComponents<SphereCollider>()).ToList();
@@ -199,13 +199,13 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		/// <summary>Simulert klokke: går fram med Engine.step per bilde.</summary>
+		/// <summary>Simulated clock: moves on by Engine.step per frame.</summary>
 		public static float realtimeSinceStartup { get; internal set; }
 		public static float deltaTime { get; internal set; }
 	}
 
 	/// <summary>
-	/// Akser og knapper settes av verten per bilde; GetButtonDown er sann bare første bilde av et trykk.
+	/// Axes and buttons are set by the host per frame; GetButtonDown is true only on the first frame of a press.
 	/// </summary>
 	public static class Input
 	{
@@ -233,7 +233,7 @@ namespace UnityEngine
 		public EventType type;
 	}
 
-	/// <summary>Tegner ikke: noterer teksturnavn og rektangel i Repaint-runden.</summary>
+	/// <summary>Draws nothing: notes the texture name and rectangle in the Repaint pass.</summary>
 	public static class GUI
 	{
 		public static Color color = Color.white;
@@ -251,7 +251,7 @@ namespace UnityEngine
 
 	public static class GUIUtility
 	{
-		// Uten renderer har rotasjonen av GUI-matrisa ingen virkning.
+		// Without a renderer, rotating the GUI matrix has no effect.
 		public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
 	}
 
@@ -263,7 +263,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Assets som verten har registrert; TextAsset leses fra Resources/&lt;path&gt;.txt ved siden av programmet.
+	/// Assets that the host has registered; a TextAsset is read from Resources/&lt;path&gt;.txt beside the program.
 	/// </summary>
 	public static class Resources
 	{
@@ -291,7 +291,7 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Error.WriteLine(message); }
-		// Ingen renderer: linja tegnes ikke.
+		// No renderer: the line is not drawn.
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 	}
 }

@@ -1,6 +1,6 @@
 /*
- * Enkel stand-in for Unity-motoren (UnityEngine): vektorer, farger, Rect, Mathf og Random,
- * bare med de medlemmene som skriptene i src/ kaller.
+ * Plain stand-in for the Unity engine (UnityEngine): vectors, colours, Rect, Mathf and Random,
+ * with only the members that the scripts in src/ call.
  */
 using System;
 
@@ -11,7 +11,7 @@ namespace UnityEngine
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 		public static float Distance(Vector2 a, Vector2 b) { return Mathf.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y)); }
-		// Faktoren klemmes til 0..1 som i Unity.
+		// The factor is clamped to 0..1, as in Unity.
 		public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Math.Clamp(t, 0f, 1f); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
@@ -28,7 +28,7 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-		// Lik når avstanden er under 1e-5, som i Unity.
+		// Equal when the distance is under 1e-5, as in Unity.
 		public static bool operator ==(Vector3 a, Vector3 b) { Vector3 d = a - b; return d.x * d.x + d.y * d.y + d.z * d.z < 9.99999944E-11f; }
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 		public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
@@ -40,7 +40,7 @@ namespace UnityEngine
 			float m = from.magnitude * to.magnitude;
 			return m < 1e-15f ? 0 : Mathf.Acos(Math.Clamp(Dot(from, to) / m, -1f, 1f)) * Mathf.Rad2Deg;
 		}
-		// Dreier current mot target med høyst maxRadiansDelta, og lengden mot targets lengde med høyst maxMagnitudeDelta.
+		// Turns current towards target by at most maxRadiansDelta, and its length towards target's length by at most maxMagnitudeDelta.
 		public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
 		{
 			float cm = current.magnitude, tm = target.magnitude;
@@ -63,7 +63,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Holder rotasjonen som Euler-vinkler (Unity-rekkefølgen z, x, y); det er alt skriptene trenger.
+	/// Holds the rotation as Euler angles (Unity's order z, x, y); that is all the scripts need.
 	/// </summary>
 	public struct Quaternion
 	{
@@ -77,7 +77,7 @@ namespace UnityEngine
 			q.euler = new Vector3(-Mathf.Asin(f.y) * Mathf.Rad2Deg, (float)Math.Atan2(f.x, f.z) * Mathf.Rad2Deg, 0);
 			return q;
 		}
-		// Roterer v om z, så x, så y, som Unity gjør med Euler-vinkler.
+		// Rotates v about z, then x, then y, as Unity does with Euler angles.
 		public static Vector3 operator *(Quaternion q, Vector3 v)
 		{
 			float r = Mathf.Deg2Rad, cz = Mathf.Cos(q.euler.z * r), sz = Mathf.Sin(q.euler.z * r);
@@ -130,7 +130,7 @@ namespace UnityEngine
 		public static float Asin(float f) { return (float)Math.Asin(f); }
 		public static float Acos(float f) { return (float)Math.Acos(f); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-		// Som i Unity gir 0 tegnet 1.
+		// As in Unity, 0 has the sign 1.
 		public static float Sign(float f) { return f >= 0 ? 1 : -1; }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
@@ -140,7 +140,7 @@ namespace UnityEngine
 	{
 		static System.Random _rng = new System.Random();
 		public static void InitState(int seed) { _rng = new System.Random(seed); }
-		// Heltall: max er utenfor; flyttall: max er innenfor.
+		// Integers: max is excluded; floats: max is included.
 		public static int Range(int min, int max) { return max <= min ? min : _rng.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)_rng.NextDouble() * (max - min); }
 	}

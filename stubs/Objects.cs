@@ -1,6 +1,6 @@
 /*
- * Enkel stand-in for Unity-motoren (UnityEngine): objekter, komponenter og assets, bare med de
- * medlemmene som skriptene i src/ kaller. Ingen renderer: grafikk er tomme plassholdere.
+ * Plain stand-in for the Unity engine (UnityEngine): objects, components and assets, with only the
+ * members that the scripts in src/ call. No renderer: art is blank placeholders.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -26,7 +26,7 @@ namespace UnityEngine
 			if (copy is GameObject) { ((GameObject)copy).transform.position = position; ((GameObject)copy).transform.rotation = rotation; }
 			return copy;
 		}
-		// Som i Unity skjer selve fjerningen etter oppdateringsløkka.
+		// As in Unity, the removal itself happens after the update loop.
 		public static void Destroy(Object obj) { if (obj != null) Engine.destroyQueue.Add(obj); }
 		public static void DontDestroyOnLoad(Object target) { ((GameObject)target).keep = true; }
 	}
@@ -80,8 +80,8 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Verdensposisjonen til et barn er foreldrenes posisjon pluss localPosition; foreldrenes
-	/// rotasjon og skala brukes ikke på barnets posisjon.
+	/// A child's world position is its parent's position plus localPosition; the parent's
+	/// rotation and scale are not applied to the child's position.
 	/// </summary>
 	public class Transform : Component
 	{
@@ -101,7 +101,7 @@ namespace UnityEngine
 			get { return _parent == null ? localPosition : _parent.position + localPosition; }
 			set { localPosition = _parent == null ? value : value - _parent.position; }
 		}
-		// Vinklene leses som 0 til 360, som i Unity.
+		// The angles read as 0 to 360, as in Unity.
 		public Vector3 eulerAngles
 		{
 			get { return _euler; }
@@ -135,7 +135,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started;
-		// Kjører koroutinen til første yield med en gang, og videre i bildeløkka.
+		// Runs the coroutine to its first yield at once, and on from there in the frame loop.
 		public void StartCoroutine(IEnumerator routine) { Engine.Resume(this, routine); }
 		internal override Component Copy() { MonoBehaviour m = (MonoBehaviour)base.Copy(); m.awoken = m.started = false; return m; }
 	}
@@ -194,8 +194,8 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Spiller ingen lyd: holder bare rede på hva som spilles og når klippet er ferdig.
-	/// Verten leser played for å vise hvilke klipp som ble startet.
+	/// Plays no sound: only keeps track of what is playing and when the clip is over.
+	/// The host reads played to show which clips were started.
 	/// </summary>
 	public class AudioSource : Behaviour
 	{
@@ -215,7 +215,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Ingen animasjon: parametrene holdes i en tabell.
+	/// No animation: the parameters are kept in a table.
 	/// </summary>
 	public class Animator : Behaviour
 	{
@@ -229,8 +229,8 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Uten navigasjonsnett: flytter objektet i rett linje mot målet med speed per sekund, og snur
-	/// det mot fartsretningen, så lenge agenten er på og ikke stoppet.
+	/// Without a navigation mesh: moves the object in a straight line towards the target at speed per
+	/// second, and turns it to face the way it moves, while the agent is enabled and not stopped.
 	/// </summary>
 	public class NavMeshAgent : Behaviour
 	{
@@ -252,7 +252,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Ortografisk kamera; skjermen er Screen.width x Screen.height piksler.
+	/// Orthographic camera; the screen is Screen.width x Screen.height pixels.
 	/// </summary>
 	public class Camera : Behaviour
 	{
