@@ -123,7 +123,9 @@ public class Game
 		controller.AddComponent<AudioSource>();
 
 		GameObject audio = new GameObject("AudioController");
-		audio.AddComponent<AudioScript>()._audio = Clips("Battle", 12);
+		AudioScript audioScript = audio.AddComponent<AudioScript>();
+		audioScript._audio = Clips("Battle", 12);
+		audioScript._fighting = true;
 		audio.AddComponent<AudioSource>();
 
 		GameObject ambience = new GameObject("Ambience");

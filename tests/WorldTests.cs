@@ -39,5 +39,9 @@ public class WorldTests
 		AudioSource.played.Clear();
 		game.Run("press t A", "axis t L_XAxis -1 2", "press t A");
 		Assert.Contains("AudioController:Battle11", AudioSource.played);
+		// The combat sound (clip 2) starts now and then while the battle goes on.
+		AudioSource.played.Clear();
+		game.Run("wait 600");
+		Assert.Contains("AudioController:Battle2", AudioSource.played);
 	}
 }
