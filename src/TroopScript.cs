@@ -530,17 +530,18 @@ public class TroopScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Drops the target and stops attacking, and zeroes _rad so the trigger sphere shrinks and
-    /// regrows to find new enemies.
+    /// Drops the target and stops attacking; when a target is dropped, the trigger sphere shrinks
+    /// to 0 and regrows from _rad to find new enemies.
     /// </summary>
     void Reset()
     {//reset
+        if (_targetFound)
+            GetComponent<SphereCollider>().radius = _rad = 0f;
         _attacking = false;
         _targetFound = false;
         _target = null;
         _troopOther = null;
         _killed = false;
-        _rad = 0f;
         _swing = 0;
     }
 

@@ -47,6 +47,9 @@ public class CombatTests
 		Player[] p = game.Battle._Players.ToArray();
 		Assert.InRange(p[0]._Batalions[0].Alive() + p[0]._Batalions[1].Alive(), 0, 49);
 		Assert.InRange(p[1]._Batalions[0].Alive() + p[1]._Batalions[1].Alive(), 0, 49);
+		// A soldier whose target falls takes the next enemy in its regrowing sphere, so more than
+		// half of the hundred soldiers fall.
+		Assert.InRange(p.Sum(x => x._Batalions[0].Alive() + x._Batalions[1].Alive()), 0, 49);
 		Assert.Equal(p[1]._Batalions.Sum(x => x.Alive()), game.Battle._teamCount[1]);
 	}
 
