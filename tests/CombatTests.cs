@@ -70,16 +70,18 @@ public class CombatTests
 	[Fact]
 	public void EmptyBattalionIsRemoved_KnockedOutPlayerGivesAWinnerAndStartGoesToTheMenu()
 	{
-		Game game = Helpers.Battle("1 A", "2 X");
+		// Slots 1 and 3: player IDs 0 and 2, with a gap.
+		Game game = Helpers.Battle("1 A", "2 Y");
 		game.Round(x => (null, false));
 		game.Round(x => (null, false));
-		Player blue = game.Battle._Players[1];
-		Batalion empty = blue._Batalions[0];
-		foreach (TroopScript t in blue._Batalions.SelectMany(b => b.troops).Skip(3).Select(t => t.troopGO.GetComponent<TroopScript>()))
+		Assert.DoesNotContain(true, game.Battle._lost);
+		Player purple = game.Battle._Players[1];
+		Batalion empty = purple._Batalions[0];
+		foreach (TroopScript t in purple._Batalions.SelectMany(b => b.troops).Skip(3).Select(t => t.troopGO.GetComponent<TroopScript>()))
 			t._hp = 0;
 		game.Round(x => (null, false));
 		Assert.True(empty._isDead);
-		Assert.True(game.Battle._lost[1]);
+		Assert.True(game.Battle._lost[2]);
 		Assert.Equal(0, game.Battle._winner);
 		Assert.DoesNotContain(1, game.Battle.speedSorted.Select(s => s.intY));
 		game.Run("wait 2");
