@@ -708,19 +708,19 @@ public class Batalion : MonoBehaviour {
         // out while Y is held.
         if (GP_Read.Y) {
             if (_worldFade == 0) { Audio(4, 0.75f); }
-            if (_worldFade > 1) { _worldFade = 1; } else { _worldFade += 0.2f; }
+            if (_worldFade >= 1) { _worldFade = 1; } else { _worldFade += 0.2f; }
             _worldEtikette.color = Color.Lerp(Color.clear, Color.white, _worldFade);
             WorldView();
         } else {
             if (_worldFade == 1) { Audio(5, 1.2f); }
-            if (_worldFade < 0) { _worldFade = 0; } else { _worldFade -= 0.2f; }
+            if (_worldFade <= 0) { _worldFade = 0; } else { _worldFade -= 0.2f; }
             _worldEtikette.color = Color.Lerp(Color.clear, Color.white, _worldFade);
         }
 
         if (hardUpdate) {
-            if (!GP_Read.Y) {
-                // The camera aims midway between the marker and troops[0]'s target, or at the
-                // marker alone while choosing. CameraMove reads the goal's x and y, and the y
+            if (!GP_Read.Y && battleStage == BattleStage.Planning) {
+                // In Planning the camera aims midway between the marker and troops[0]'s target, or
+                // at the marker alone while choosing. CameraMove reads the goal's x and y, and the y
                 // holds world z.
                 camPosGoal = Vector2.Lerp(new Vector2(mainBatalion.transform.position.x, mainBatalion.transform.position.z), new Vector2(troops[0].worldPos.x, troops[0].worldPos.z), choosing ? 0 : 0.5f);
                 CameraMove(camPosGoal, choosing ? MinDistance : camSizeGoal, camPosSpeed);
