@@ -767,10 +767,10 @@ public class Batalion : MonoBehaviour {
 
     /// <summary>
     /// Returns (signed angle in degrees, distance) for the vector from ang1 to ang2, with the angle
-    /// in (-180, 180]. Acos gives the angle's size and the sign of the Asin result gives its side;
-    /// 57.29578 converts radians to degrees. Mathf.Sign(0) is 1, so a vector pointing straight left
-    /// gives 180. Example: from (0,0) to (-1,-1), distance 1.414, acos gives 135, asin is negative,
-    /// so the result is -135. Equal points give 0/0 = NaN, which callers check.
+    /// in (-180, 180]. Acos gives the angle's size and the sign of the Asin result gives its side.
+    /// Mathf.Sign(0) is 1, so a vector pointing straight left gives 180. Example: from (0,0) to
+    /// (-1,-1), distance 1.414, acos gives 135, asin is negative, so the result is -135. Equal
+    /// points give 0/0 = NaN, which callers check.
     /// </summary>
     public Vector2 angleLength(Vector2 ang1, Vector2 ang2) {
 
@@ -779,9 +779,9 @@ public class Batalion : MonoBehaviour {
 
         float totalDistance = Mathf.Sqrt(rDistance_x * rDistance_x + rDistance_y * rDistance_y);
 
-        float setAngle = Mathf.Asin(rDistance_y / totalDistance) * 57.29578f;
+        float setAngle = Mathf.Asin(rDistance_y / totalDistance) * Mathf.Rad2Deg;
 
-        float setAbsAngle = Mathf.Acos(rDistance_x / totalDistance) * 57.29578f;
+        float setAbsAngle = Mathf.Acos(rDistance_x / totalDistance) * Mathf.Rad2Deg;
 
         float outAngle = setAbsAngle * Mathf.Sign(setAngle);
 
@@ -1273,7 +1273,7 @@ public class Batalion : MonoBehaviour {
         // Because -sin(a - 90°) = cos a and cos(a - 90°) = sin a, x = col·sin a + row·cos a and z
         // = row·sin a - col·cos a, with [row, col] from Positions[posID + 1] and the snapped angle
         // a in y. Example: a = 0, row 3, col 1 gives (3, 0, -1); callers divide x and z by 5.
-        return new Vector3((Mathf.Sin(curDirVar * Mathf.Deg2Rad) * (float)Positions[posID + 1, 1] - Mathf.Sin(curDirVar * Mathf.Deg2Rad - Mathf.PI / 2) * (float)Positions[posID + 1, 0]), curDirVar, (Mathf.Cos(curDirVar * Mathf.Deg2Rad) * -(float)Positions[posID + 1, 1] + Mathf.Cos(curDirVar * Mathf.Deg2Rad - Mathf.PI / 2) * (float)Positions[posID + 1, 0]));
+        return new Vector3((Mathf.Sin(curDirVar * Mathf.Deg2Rad) * Positions[posID + 1, 1] - Mathf.Sin(curDirVar * Mathf.Deg2Rad - Mathf.PI / 2) * Positions[posID + 1, 0]), curDirVar, (Mathf.Cos(curDirVar * Mathf.Deg2Rad) * -Positions[posID + 1, 1] + Mathf.Cos(curDirVar * Mathf.Deg2Rad - Mathf.PI / 2) * Positions[posID + 1, 0]));
     }
 
     /// <summary>
@@ -1309,8 +1309,8 @@ public class Batalion : MonoBehaviour {
 
                 float _localDirY = Smooth(included.localPos.y, curDir, smoothspeed, false);
 
-                included.tagetPos = new Vector3((Mathf.Sin(_localDirY * Mathf.Deg2Rad) * (float)Positions[included.posId + 1, 1] - Mathf.Sin(_localDirY * Mathf.Deg2Rad - Mathf.PI / 2) * (float)Positions[included.posId + 1, 0]), 0, (Mathf.Cos(_localDirY * Mathf.Deg2Rad)
-                        * -(float)Positions[included.posId + 1, 1] + Mathf.Cos(_localDirY * Mathf.Deg2Rad - Mathf.PI / 2) * (float)Positions[included.posId + 1, 0]));
+                included.tagetPos = new Vector3((Mathf.Sin(_localDirY * Mathf.Deg2Rad) * Positions[included.posId + 1, 1] - Mathf.Sin(_localDirY * Mathf.Deg2Rad - Mathf.PI / 2) * Positions[included.posId + 1, 0]), 0, (Mathf.Cos(_localDirY * Mathf.Deg2Rad)
+                        * -Positions[included.posId + 1, 1] + Mathf.Cos(_localDirY * Mathf.Deg2Rad - Mathf.PI / 2) * Positions[included.posId + 1, 0]));
 
                 // With a speed of 1000, x and z snap to the target for any gap up to 1000.
                 float _localPosX = Smooth(included.localPos.x, included.tagetPos.x, 1000f, false);

@@ -430,7 +430,7 @@ public class ControllerScript1 : MonoBehaviour
 		// 59.6 fps.
 		if (timeNow > lastInterval + updateInterval)
 		{ 
-			fps = (float)frames /(float)(timeNow - lastInterval);
+			fps = frames /(float)(timeNow - lastInterval);
 			frames = 0; 
 			lastInterval = timeNow;
 
