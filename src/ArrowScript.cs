@@ -34,12 +34,11 @@ public class ArrowScript : MonoBehaviour {
 	public float angleF(Vector2 ang1, Vector2 ang2){//A function that mathamtically determines the angle of an object
 		float xdiff = ang2.x-ang1.x;//Get the x distance between objects
 		float ydiff = ang2.y-ang1.y;//Get the y distance between objects
-		float a = Mathf.Sqrt((xdiff*xdiff)+(ydiff*ydiff));//Do some Pytagoras
+		float distance = Mathf.Sqrt((xdiff*xdiff)+(ydiff*ydiff));//Do some Pytagoras
 		// Acos alone gives 0 to 180 degrees, and the sign of the asin picks the half-plane, so the
 		// result lies between -180 and 180.
-		float b = (Mathf.Asin(ydiff/a))*Mathf.Rad2Deg;
-		float c = (Mathf.Acos(xdiff/a))*Mathf.Rad2Deg;
-		float ang_ = c*Mathf.Sign(b);
-		return ang_;//Return that angle
+		float sideAngle = (Mathf.Asin(ydiff/distance))*Mathf.Rad2Deg;
+		float absAngle = (Mathf.Acos(xdiff/distance))*Mathf.Rad2Deg;
+		return absAngle*Mathf.Sign(sideAngle);//Return that angle
 	}
 }

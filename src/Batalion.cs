@@ -1076,15 +1076,13 @@ public class Batalion : MonoBehaviour {
             _newLock = false;
         }
 
-        float _camSizeGoal;
-
         float diffZoom = 1.2f; //Dynamic Zoomout
 
         // With c = |d·cos θ|/aspect and s = |d·sin θ| (the aspect multiply and divide cancel), the
         // size is 1.2c + 1.2s + 2 - min(c, s)/0.9. Example with d = 5 and aspect 16/9: at θ = 0, c
         // = 2.81 and s = 0, giving 5.375; at 45°, 2.39 + 4.24 + 2 - 2.21 = 6.42. CameraMove adds 4
-        // more.
-        _camSizeGoal = Mathf.Abs(distance0 * Mathf.Cos(curDir * Mathf.Deg2Rad) * (1 / Camera.main.aspect)) * diffZoom + Mathf.Abs(distance0 * Mathf.Sin(curDir * Mathf.Deg2Rad) * Camera.main.aspect) / Camera.main.aspect * diffZoom + 2
+        // more. Update passes the stored goal to CameraMove on the next call.
+        camSizeGoal = Mathf.Abs(distance0 * Mathf.Cos(curDir * Mathf.Deg2Rad) * (1 / Camera.main.aspect)) * diffZoom + Mathf.Abs(distance0 * Mathf.Sin(curDir * Mathf.Deg2Rad) * Camera.main.aspect) / Camera.main.aspect * diffZoom + 2
             - ((((Mathf.Abs(distance0 * Mathf.Cos(curDir * Mathf.Deg2Rad) * (1 / Camera.main.aspect)) / aspectU) >= (Mathf.Abs(distance0 * Mathf.Sin(curDir * Mathf.Deg2Rad) * Camera.main.aspect) / Camera.main.aspect / aspectU)) ? Mathf.Abs(distance0 * Mathf.Sin(curDir * Mathf.Deg2Rad) * Camera.main.aspect) / Camera.main.aspect / aspectU : Mathf.Abs(distance0 * Mathf.Cos(curDir * Mathf.Deg2Rad) * (1 / Camera.main.aspect)) / aspectU));
 
         // A opens the wheel. If A lands within 0.1 s of battleStart + planningTime from
@@ -1098,9 +1096,6 @@ public class Batalion : MonoBehaviour {
             }
             choosing = true;
         }
-
-        // Stored for Update, which passes it to CameraMove on the next call.
-        camSizeGoal = _camSizeGoal;
     }
 
     /// <summary>
