@@ -604,7 +604,7 @@ public class Batalion : MonoBehaviour {
 
         _spriteRendererGO.transform.position = new Vector3(mainBatalion.transform.position.x, -0.2f, mainBatalion.transform.position.z);
 
-        // A controlled Troop battalion attacking a locked enemy chases it. While both sides are
+        // A controlled Soldier battalion attacking a locked enemy chases it. While both sides are
         // alive, each living troop targets the enemy's leading troop and is updated a second time
         // in this call. _batPlayer is the locked player's ID and _bat
         // indexes its battalions.
@@ -842,7 +842,7 @@ public class Batalion : MonoBehaviour {
 
         } else if (_unitType == UnitType.Soldier) {
 
-            // Troops get the attack only when locked on another player's battalion, and Defensive
+            // Soldiers get the attack only when locked on another player's battalion, and Defensive
             // otherwise.
             if (!noLock && (_batPlayer != player && _lockedName != mainBatalion.name)) {
                 choice = 3;
@@ -1008,7 +1008,7 @@ public class Batalion : MonoBehaviour {
 
                     if (troopSecured1 < includedBat.troops.Count() && Mathf.Abs(Vector2.Distance(new Vector2(position.x, position.z), new Vector2(includedBat.troops[troopSecured1].worldPos.x, includedBat.troops[troopSecured1].worldPos.z))) < 1.3f) {
 
-                        // An enemy in reach locks only for Troop units, which sets Attack and the
+                        // An enemy in reach locks only for Soldier units, which sets Attack and the
                         // target's ids. Archers can lock only onto their own battalion.
                         if (includedBat.player != player && _unitType == UnitType.Soldier) {
 
@@ -1040,7 +1040,7 @@ public class Batalion : MonoBehaviour {
                                     _lock = true;
                                 }
 
-                                // A Troop locked on itself drops an Attack stance to Defensive.
+                                // A Soldier battalion locked on itself drops an Attack stance to Defensive.
                                 if (_unitType == UnitType.Soldier) {
                                     if (_defend || _battleStance == BattleStance.Attack) {
                                         _battleStance = BattleStance.Defensive;
@@ -1058,7 +1058,7 @@ public class Batalion : MonoBehaviour {
         }
 
         // Without a lock, the stance falls back to Move and the lock name is cleared. Since &&
-        // binds tighter than ||, this happens for a Troop in Attack or without _defend, and for an
+        // binds tighter than ||, this happens for a Soldier in Attack or without _defend, and for an
         // Archer that is not aiming.
         if (noLock) {
             _newLock = true;
